@@ -1,0 +1,75 @@
+using Jalvavik.Api.Core.Cache;
+using Jalvavik.Api.Persistance.Model;
+using Jalvavik.Core.Extensions;
+using System.Diagnostics.CodeAnalysis;
+
+namespace Jalvavik.Api.Persistance.Driver
+{
+    /// <summary>
+    /// Keeps entries in the memory cache; only entries stored in the cache are returned, with their
+    /// content as stored.
+    /// </summary>
+    internal class ApiPersistanceLayerMemoryDriver : IApiPersistanceLayerDriver
+    {
+        private readonly IApiMemoryCache<string, ApiPersistanceLayerEntry> _memoryCache;
+
+        public ApiPersistanceLayerMemoryDriver(IApiMemoryCache<string, ApiPersistanceLayerEntry> memoryCache)
+        {
+            _memoryCache = memoryCache;
+        }
+
+        public void AddOrUpdate(string key, ApiPersistanceLayerEntry entry)
+        {
+            _memoryCache.AddOrUpdate(key, entry);
+        }
+
+        public IEnumerable<KeyValuePair<string, ApiPersistanceLayerEntry>> GetAll(ApiPersistanceLayerGetEntryFilter? filter = null)
+        {
+            if (filter != null)
+            {
+                // Steps run in this order: Skip and Take come before the key and content filters,
+                // so paging cuts the full list first. With Offset 10, Limit 5 and KeyLike set, at
+                // most 5 of entries 11 to 15 are returned, not 5 matches.
+                var query = _memoryCache.GetAllEntries().AsQueryable();
+
+                if (filter.Offset.HasValue)
+                    query = query.Skip(filter.Offset.Value);
+
+                if (filter.Limit.HasValue)
+                    query = query.Take(filter.Limit.Value);
+
+                if (filter.KeyLike.IsValidStr())
+                    query = query.Where(x => x.Key.StrContains(filter.KeyLike!));
+
+                if (filter.ContentLike.IsValidStr())
+                    query = query.Where(x => x.Value.Content.GetContentAsJson().StrContains(filter.ContentLike!));
+
+                // Materialised into a list so callers get a fixed snapshot.
+                return query.Select(x => new KeyValuePair<string, ApiPersistanceLayerEntry>(x.Key, x.Value.Content)).ToList();
+            }
+
+            return _memoryCache.GetAllEntries().Select(x => new KeyValuePair<string, ApiPersistanceLayerEntry>(x.Key, x.Value.Content)).ToList();
+        }
+
+        public bool Remove(string key)
+        {
+            return _memoryCache.Remove(key);
+        }
+
+        public bool TryGetValue(string key, [NotNullWhen(true)] out ApiPersistanceLayerEntry? entry)
+        {
+            // Content of the cached item is the stored entry; entry is null when the key is
+            // missing.
+            var result = _memoryCache.TryGetValue(key, out var secret);
+            entry = secret?.Content;
+            return result;
+        }
+
+        public bool TryRemove(string key, [NotNullWhen(true)] out ApiPersistanceLayerEntry? entry)
+        {
+            var result = _memoryCache.TryRemove(key, out var secret);
+            entry = secret?.Content;
+            return result;
+        }
+    }
+}
