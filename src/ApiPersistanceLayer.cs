@@ -16,6 +16,7 @@ namespace Jalvavik.Api.Persistance
         public ApiPersistanceLayer(IOptions<ApiPersistanceLayerOptions> options)
         {
             _options = options.Value;
+            _options.Validate();
         }
 
         public void AddOrUpdate(string key, ApiPersistanceLayerEntry entry)

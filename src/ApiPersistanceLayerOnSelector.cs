@@ -1,3 +1,4 @@
+using Jalvavik.Api.Persistance.Model;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -29,5 +30,27 @@ namespace Jalvavik.Api.Persistance
         {
             return _values;
         }
+    }
+
+    internal class ApiPersistanceLayerOnSelector : IApiPersistanceLayerOnSelector
+    {
+        /// <summary>
+        /// Kept by reference, not copied.
+        /// </summary>
+        private readonly IList<KeyValuePair<string, ApiPersistanceLayerEntry>> _entries;
+
+        private readonly IList<object> _values;
+
+        public ApiPersistanceLayerOnSelector(IList<KeyValuePair<string, ApiPersistanceLayerEntry>> entries)
+        {
+            _entries = entries;
+            // Contents are copied once here, so later changes to an entry's Content are not seen by
+            // GetAllValues, while GetAllEntries reflects the stored list.
+            _values = _entries.Select(x => x.Value.Content).ToList();
+        }
+        public IEnumerable<KeyValuePair<string, ApiPersistanceLayerEntry>> GetAllEntries()
+        => _entries;
+        public IEnumerable<object> GetAllValues()
+         => _values;
     }
 }

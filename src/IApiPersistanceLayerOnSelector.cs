@@ -1,3 +1,4 @@
+using Jalvavik.Api.Persistance.Model;
 using System.Collections.Generic;
 
 namespace Jalvavik.Api.Persistance
@@ -9,5 +10,15 @@ namespace Jalvavik.Api.Persistance
     {
         IEnumerable<TType> GetAllValues();
         IEnumerable<KeyValuePair<string, ApiPersistanceLayerTypedEntry<TType>>> GetAllEntries();
+    }
+
+    public interface IApiPersistanceLayerOnSelector
+    {
+        /// <summary>
+        /// Yields contents only, in entry order, without keys.
+        /// </summary>
+        IEnumerable<object> GetAllValues();
+
+        IEnumerable<KeyValuePair<string, ApiPersistanceLayerEntry>> GetAllEntries();
     }
 }

@@ -27,22 +27,22 @@ namespace Jalvavik.Api.Persistance.Driver
         {
             if (filter != null)
             {
-                // Steps run in this order: Skip and Take come before the key and content filters,
-                // so paging cuts the full list first. With Offset 10, Limit 5 and KeyLike set, at
-                // most 5 of entries 11 to 15 are returned, not 5 matches.
+                // Steps run in this order: the key and content filters come before Skip and Take,
+                // so paging cuts the matches, as in a database. With Offset 10, Limit 5 and KeyLike
+                // set, matches 11 to 15 are returned.
                 var query = _memoryCache.GetAllEntries().AsQueryable();
-
-                if (filter.Offset.HasValue)
-                    query = query.Skip(filter.Offset.Value);
-
-                if (filter.Limit.HasValue)
-                    query = query.Take(filter.Limit.Value);
 
                 if (filter.KeyLike.IsValidStr())
                     query = query.Where(x => x.Key.StrContains(filter.KeyLike!));
 
                 if (filter.ContentLike.IsValidStr())
                     query = query.Where(x => x.Value.Content.GetContentAsJson().StrContains(filter.ContentLike!));
+
+                if (filter.Offset.HasValue)
+                    query = query.Skip(filter.Offset.Value);
+
+                if (filter.Limit.HasValue)
+                    query = query.Take(filter.Limit.Value);
 
                 // Materialised into a list so callers get a fixed snapshot.
                 return query.Select(x => new KeyValuePair<string, ApiPersistanceLayerEntry>(x.Key, x.Value.Content)).ToList();

@@ -2,6 +2,8 @@ using Microsoft.Extensions.DependencyInjection;
 using Jalvavik.Api.Core.Cache;
 using Jalvavik.Api.Core.Cache.Factory;
 using Jalvavik.Api.Persistance;
+using Jalvavik.Api.Persistance.Driver;
+using Jalvavik.Api.Persistance.Model;
 using System;
 
 namespace Jalvavik.Api.Core.Dependency
@@ -12,9 +14,7 @@ namespace Jalvavik.Api.Core.Dependency
         {
             services.AddPresistanceLayerSupport(o =>
             {
-                o.UseCachingIfNeeded = true;
-                o.DataExpirationSeconds = -1;
-                o.SetDriver(new ApiPersistanceLayerMemoryDriver(MemoryCacheFactory.Create<string, ApiPersistanceLayerEntry>(new MemoryCacheOptions { DataExpirationSeconds = o.DataExpirationSeconds })));
+                o.UseDriver(new ApiPersistanceLayerMemoryDriver(MemoryCacheFactory.Create<string, ApiPersistanceLayerEntry>(new MemoryCacheOptions { DataExpirationSeconds = -1 })));
             });
 
             return services;
