@@ -1,10 +1,15 @@
 using Jalvavik.Api.Persistance;
 using Jalvavik.Api.Persistance.Dependency;
 using Jalvavik.Api.Persistance.Model;
+using Jalvavik.Api.Persistance.MySqlDriver;
 using Microsoft.Extensions.DependencyInjection;
 
+// With a connection string as argument the store is kept in MySQL/MariaDB, else in memory.
 var services = new ServiceCollection();
-services.AddPersistanceLayerSupport();
+if (args.Length > 0)
+    services.AddPersistanceLayerSupport(o => o.UseDriver(new ApiPersistanceLayerMySqlDriver(args[0])));
+else
+    services.AddPersistanceLayerSupport();
 var layer = services.BuildServiceProvider().GetRequiredService<IApiPersistanceLayer>();
 
 layer.AddOrUpdate("user:1", new Person("Ada", 36));

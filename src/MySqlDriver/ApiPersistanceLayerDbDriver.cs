@@ -50,7 +50,7 @@ namespace Jalvavik.Api.Persistance.MySqlDriver
 
             using var connection = CreateConnection();
             // Content comes back as the raw JSON string, which TypedEntry later parses.
-            return connection.Query<Persistance>("SELECT * FROM Persistances" + (clause.IsValidStr() ? " WHERE " + clause : string.Empty)).ToList().Select(p => new KeyValuePair<string, ApiPersistanceLayerEntry>(p.Storekey, new ApiPersistanceLayerEntry() { Content = p.Content, UpdatedAt = p.UpdatedAt })).ToList();
+            return connection.Query<Persistance>("SELECT * FROM Persistances" + (clause.IsValidStr() ? " WHERE " + clause : string.Empty), filter).ToList().Select(p => new KeyValuePair<string, ApiPersistanceLayerEntry>(p.Storekey, new ApiPersistanceLayerEntry() { Content = p.Content, UpdatedAt = p.UpdatedAt })).ToList();
         }
 
         protected abstract string CompileFilterClause(ApiPersistanceLayerGetEntryFilter? filter = null);
