@@ -48,6 +48,17 @@ namespace Jalvavik.Api.Persistance.Tests
         }
 
         [Fact]
+        public void TryGetValue_GivesAStoredStringBackAsItself()
+        {
+            var layer = EmptyLayer();
+            layer.AddOrUpdate("greeting", "hello");
+
+            Assert.True(layer.TryGetValue("greeting", out var entry));
+            Assert.Equal("hello", entry.TypedEntry<string>().Content);
+            Assert.Equal("hello", Assert.Single(layer.On<object>().GetAllValues()));
+        }
+
+        [Fact]
         public void On_TakesAQuoteInKeyLikeAsAValue()
         {
             var layer = EmptyLayer();

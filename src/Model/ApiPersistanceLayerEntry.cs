@@ -15,12 +15,12 @@ namespace Jalvavik.Api.Persistance.Model
             if (Content is TContentType tContent)
                 return new ApiPersistanceLayerTypedEntry<TContentType>() { Content = tContent, UpdatedAt = UpdatedAt };
 
-            // Database drivers hand back content as JSON text; a JSON null gives
+            // Database drivers hand back content other than a string as JSON text; a JSON null gives
             // InvalidCastException.
             if (Content is string contentAsJson)
                 return new ApiPersistanceLayerTypedEntry<TContentType>() { Content = JsonSerializer.Deserialize<TContentType>(contentAsJson) ?? throw new InvalidCastException($"{typeof(TContentType)} from {contentAsJson}"), UpdatedAt = UpdatedAt };
 
-            throw new InvalidCastException($"From {Content.GetType()} to {typeof(TContentType)}");
+            throw new InvalidCastException($"From {Content?.GetType()} to {typeof(TContentType)}");
         }
     }
 }

@@ -32,14 +32,13 @@ namespace Jalvavik.Api.Persistance.MySqlDriver
             var persistance = connection.QuerySingleOrDefault<Persistance>("SELECT * FROM Persistances WHERE Storekey = @key", new { key });
             if (persistance == null)
             {
-                // Timestamps use DateTime.Now, local time, and the caller's entry.UpdatedAt is
-                // ignored.
-                connection.Execute("INSERT INTO Persistances (Id, Storekey, Content, CreatedAt, UpdatedAt) VALUES (@Id, @Storekey, @Content, @CreatedAt, @UpdatedAt)", new { Id = Guid.NewGuid().ToString(), Storekey = key, Content = JsonSerializer.Serialize(entry.Content), CreatedAt = DateTime.Now, UpdatedAt = DateTime.Now });
+                // CreatedAt is stamped in UTC; UpdatedAt is the caller's entry.UpdatedAt.
+                connection.Execute("INSERT INTO Persistances (Id, Storekey, Content, CreatedAt, UpdatedAt) VALUES (@Id, @Storekey, @Content, @CreatedAt, @UpdatedAt)", new { Id = Guid.NewGuid().ToString(), Storekey = key, Content = JsonSerializer.Serialize(entry.Content), CreatedAt = DateTime.UtcNow, UpdatedAt = entry.UpdatedAt });
             }
             else
             {
                 // CreatedAt is left unchanged on update.
-                connection.Execute("UPDATE Persistances SET Content = @Content, UpdatedAt = @UpdatedAt WHERE Id = @Id", new { persistance.Id, Content = JsonSerializer.Serialize(entry.Content), UpdatedAt = DateTime.Now });
+                connection.Execute("UPDATE Persistances SET Content = @Content, UpdatedAt = @UpdatedAt WHERE Id = @Id", new { persistance.Id, Content = JsonSerializer.Serialize(entry.Content), UpdatedAt = entry.UpdatedAt });
             }
         }
 
@@ -49,8 +48,9 @@ namespace Jalvavik.Api.Persistance.MySqlDriver
             var clause = CompileFilterClause(filter);
 
             using var connection = CreateConnection();
-            // Content comes back as the raw JSON string, which TypedEntry later parses.
-            return connection.Query<Persistance>("SELECT * FROM Persistances" + (clause.IsValidStr() ? " WHERE " + clause : string.Empty), filter).ToList().Select(p => new KeyValuePair<string, ApiPersistanceLayerEntry>(p.Storekey, new ApiPersistanceLayerEntry() { Content = p.Content, UpdatedAt = p.UpdatedAt })).ToList();
+            // Content comes back as the JSON text, which TypedEntry later parses; a stored string
+            // comes back as itself.
+            return connection.Query<Persistance>("SELECT * FROM Persistances" + (clause.IsValidStr() ? " WHERE " + clause : string.Empty), filter).ToList().Select(p => new KeyValuePair<string, ApiPersistanceLayerEntry>(p.Storekey, new ApiPersistanceLayerEntry() { Content = ContentFromJson(p.Content), UpdatedAt = p.UpdatedAt })).ToList();
         }
 
         protected abstract string CompileFilterClause(ApiPersistanceLayerGetEntryFilter? filter = null);
@@ -68,7 +68,7 @@ namespace Jalvavik.Api.Persistance.MySqlDriver
             var p = connection.QuerySingleOrDefault<Persistance>("SELECT * FROM Persistances WHERE Storekey = @key", new { key });
             if (p != null)
             {
-                entry = new ApiPersistanceLayerEntry() { Content = p.Content, UpdatedAt = p.UpdatedAt };
+                entry = new ApiPersistanceLayerEntry() { Content = ContentFromJson(p.Content), UpdatedAt = p.UpdatedAt };
                 return true;
             }
             else
@@ -85,7 +85,7 @@ namespace Jalvavik.Api.Persistance.MySqlDriver
             var p = connection.QuerySingleOrDefault<Persistance>("SELECT * FROM Persistances WHERE Storekey = @key", new { key });
             if (p != null)
             {
-                entry = new ApiPersistanceLayerEntry() { Content = p.Content, UpdatedAt = p.UpdatedAt };
+                entry = new ApiPersistanceLayerEntry() { Content = ContentFromJson(p.Content), UpdatedAt = p.UpdatedAt };
                 // If another caller deleted the row in between, this returns false while entry is
                 // still set.
                 return connection.Execute("DELETE FROM Persistances WHERE Storekey = @key", new { key }) > 0;
@@ -98,6 +98,14 @@ namespace Jalvavik.Api.Persistance.MySqlDriver
         }
 
         protected abstract IDbConnection CreateConnection();
+
+        /// <summary>
+        /// A serialized string starts with a quote and is read back as the string it holds.
+        /// </summary>
+        private static object ContentFromJson(string json)
+        {
+            return json.StartsWith('"') ? JsonSerializer.Deserialize<string>(json)! : json;
+        }
 
         private void EnsureTableCreated()
         {
