@@ -60,15 +60,15 @@ namespace Jalvavik.Api.Persistance.Driver
         {
             // Content of the cached item is the stored entry; entry is null when the key is
             // missing.
-            var result = _memoryCache.TryGetValue(key, out var secret);
-            entry = secret?.Content;
+            var result = _memoryCache.TryGetValue(key, out var cacheEntry);
+            entry = cacheEntry?.Content;
             return result;
         }
 
         public bool TryRemove(string key, [NotNullWhen(true)] out ApiPersistanceLayerEntry? entry)
         {
-            var result = _memoryCache.TryRemove(key, out var secret);
-            entry = secret?.Content;
+            var result = _memoryCache.TryRemove(key, out var cacheEntry);
+            entry = cacheEntry?.Content;
             return result;
         }
     }
