@@ -38,7 +38,7 @@ namespace Jalvavik.Api.Persistance.MySqlDriver
             if (filter.Limit.HasValue)
                 clause += " LIMIT @Limit";
             else if (filter.Offset.HasValue)
-                clause += " LIMIT 18446744073709551615";
+                clause += " LIMIT " + ulong.MaxValue;
 
             if (filter.Offset.HasValue)
                 clause += " OFFSET @Offset";
