@@ -17,7 +17,7 @@ namespace Jalvavik.Api.Persistance.Model
             // Zero counts as unset here, so a filter with only Offset = 0 and Limit = 0 is
             // rejected.
             if ((Offset ?? 0) == 0 && (Limit ?? 0) == 0 && !KeyLike.IsValidStr() && !ContentLike.IsValidStr())
-                throw new InvalidOperationException($"At least one valid filter is required");
+                throw new InvalidOperationException("At least one valid filter is required");
         }
     }
 }
